@@ -3,6 +3,7 @@ using System.Reflection;
 using NUnit.Framework;
 
 using Reflector.Disassembler;
+using MethodBody = Reflector.Disassembler.MethodBody;
 
 namespace ILReader.Test
 {

@@ -31,7 +31,7 @@ namespace Lazy.Example
 		/// 
 		/// AreaFrom3Sides: (k=(side1+side2+side3)/2); S=Math.Sqrt(k*(k-side1)*(k-side2)*(k-side3));
 		/// </summary>
-		[com.sytalio.lazy.Lazy]
+		[Lazy.Lazy]
 		public class Triangle
 		{
 			public double sideA; //side opposite to angle A
@@ -131,27 +131,27 @@ namespace Lazy.Example
 				return this.area;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area")]
+			[Lazy.AlternativeImplementation ("Area")]
 			public double AreaFromHeightA()
 			{
 
 				return (this.sideA * this.heightA) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area")]
+			[Lazy.AlternativeImplementation ("Area")]
 			public double AreaFromHeightB()
 			{
 
 				return (this.sideB * this.heightB) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFromHeightC()
 			{
 				return (this.sideC * this.heightC) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFromSideA()
 			{
 				// Law of sines gives b = a*sin(B)/sin(A); the product with sin(C) yields the
@@ -161,7 +161,7 @@ namespace Lazy.Example
 				return (this.sideA * tmpSideB) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFromSideB()
 			{
 				// A zero angleB makes the divisor zero, giving infinity or NaN rather than an
@@ -170,14 +170,14 @@ namespace Lazy.Example
 				return (this.sideB * tmpSideA) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFromSideC()
 			{
 				double tmpSideA = this.sideC*Math.Sin(this.angleA)*Math.Sin(this.angleB)/Math.Sin(this.angleC);
 				return (this.sideC * tmpSideA) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFrom2SidesA()
 			{
 				// Angle A lies between sides b and c, so a right angle there gives b*c/2, e.g.
@@ -185,19 +185,19 @@ namespace Lazy.Example
 				return this.sideB * this.sideC * Math.Sin(this.angleA) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFrom2SidesB()
 			{
 				return this.sideA*this.sideC*Math.Sin(this.angleB) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area") ]
+			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFrom2SidesC()
 			{
 				return this.sideA*this.sideB*Math.Sin(this.angleC) / 2;
 			}
 
-			[com.sytalio.lazy.AlternativeImplementation ("Area")]
+			[Lazy.AlternativeImplementation ("Area")]
 			public double AreaFrom3Sides()
 			{
 				// Heron's formula: for sides 3, 4, 5, k=6 and the area is sqrt(6*3*2*1)=6; sides

@@ -2,7 +2,7 @@ namespace Lazy.Example
 {
 	using System;
 	using NUnit.Framework;
-	using com.sytalio.lazy;
+	using Lazy;
 
 	[TestFixture]
 	public class TriangleTest

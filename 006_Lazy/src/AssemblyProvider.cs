@@ -14,5 +14,10 @@ namespace Lazy
 		{
 			return Assembly.Load(assemblyName);
 		}
+
+		public Assembly[] GetAssemblies()
+		{
+			return AppDomain.CurrentDomain.GetAssemblies();
+		}
 	}
 }

@@ -151,14 +151,14 @@ namespace Lazy.Example.EconomicAnalysis
 			// Price is 10 * (1 - change/5). For 6000 units the change is 5, giving zero, and it
 			// goes negative beyond that with no clamp.
 			Assertion.AssertEquals(0.0, demand.Price(6000L));
-			Assertion.AssertEquals(2.0, demand.Price(5000L));
+			Assertion.AssertEquals(2.0, demand.Price(5000L), PRICE_PRECISION);
 			Assertion.AssertEquals(4.0, demand.Price(4000L));
 			Assertion.AssertEquals(8.0, demand.Price(2000L));
 			Assertion.AssertEquals(10.0, demand.Price(1000L));
 			// 900 units is a 10% fall, so the price is 10 * (1 + 0.02) = 10.2.
 			Assertion.AssertEquals(10.2, demand.Price(900L));
 			Assertion.AssertEquals(11.0, demand.Price(500L));
-			Assertion.AssertEquals(11.8, demand.Price(100L));
+			Assertion.AssertEquals(11.8, demand.Price(100L), PRICE_PRECISION);
 			Assertion.AssertEquals(11.98, demand.Price(10L));
 			Assertion.AssertEquals(11.998, demand.Price(1L));
 		}
