@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using Lazy.Example;
 namespace Lazy.Test
 {
 	using NUnit.Framework;
@@ -19,5 +21,73 @@ namespace Lazy.Test
 			Assertion.AssertEquals(4, lazyModel.FieldCount);
 			Assertion.AssertEquals(10, lazyModel.MethodCount);
 		}	
+
+		[Test]
+		public void TestCheckObject()
+		{
+			LazyMethodModel method = new LazyObjectModel(typeof(Checked)).GetMethod("Ready");
+
+			Assertion.AssertEquals(true, method.CheckObject(new Checked(new object(), 1, true)));
+			Assertion.AssertEquals(false, method.CheckObject(new Checked(null, 1, true)));
+			Assertion.AssertEquals(false, method.CheckObject(new Checked(new object(), 0, true)));
+			Assertion.AssertEquals(false, method.CheckObject(new Checked(new object(), 1, false)));
+		}
+
+		[Test]
+		public void TestLazyMethodIndex()
+		{
+			LazyObjectModel model = LazyFactory.GetObjectModel(typeof(Triangle));
+			Triangle triangle = new Triangle();
+
+			Assertion.AssertEquals(0, model.LazyMethodIndex(triangle, 0));
+			// AreaFromHeightA fits too, but AreaFrom3Sides reads more fields.
+			triangle.sideA = 3;
+			triangle.heightA = 4;
+			triangle.sideB = 4;
+			triangle.sideC = 5;
+			Assertion.AssertEquals("AreaFrom3Sides", model.LazyMethod(triangle, 0).Method.Name);
+			// AreaFrom2SidesA now fits with as many fields, and comes first.
+			triangle.AngleA = Math.PI / 2;
+			Assertion.AssertEquals("AreaFrom2SidesA", model.LazyMethod(triangle, 0).Method.Name);
+		}
+
+		[Test]
+		public void TestDefUseClosure()
+		{
+			LazyObjectModel model = LazyFactory.GetObjectModel(typeof(LotImplementation));
+			FieldInfo area = typeof(LotImplementation).GetField("area", BindingFlags.NonPublic | BindingFlags.Instance);
+
+			// GetTrees reads area only through GetArea.
+			Assertion.AssertEquals(true, model.GetMethod("GetTrees").IsUsed(area));
+		}
+
+		[Test]
+		public void TestCreateUnimplemented()
+		{
+			Assertion.AssertEquals(null, LazyFactory.Create(typeof(Unimplemented)));
+		}
+
+		interface Unimplemented
+		{
+		}
+
+		class Checked
+		{
+			private object item;
+			private double amount;
+			private bool ready;
+
+			public Checked(object item, double amount, bool ready)
+			{
+				this.item = item;
+				this.amount = amount;
+				this.ready = ready;
+			}
+
+			public bool Ready()
+			{
+				return item != null && amount != 0 && ready;
+			}
+		}
 	}
 }
