@@ -159,7 +159,7 @@ namespace Lazy.Example.EconomicAnalysis
 			return theQuantity;
 		}
 		
-		public double Elasticity(long quantity)
+		public virtual double Elasticity(long quantity)
 		{
 			return elasticity;
 		}

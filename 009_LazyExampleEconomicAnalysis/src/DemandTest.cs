@@ -181,5 +181,23 @@ namespace Lazy.Example.EconomicAnalysis
 			// 100 - 10000 * 0.0001 = 99.
 			Assertion.AssertEquals(99.0, demand.Price(10000L), PRICE_PRECISION);
 		}
+		
+		[Test]
+		public void TestElasticityModels()
+		{
+			Demand demand = (Demand) LazyFactory.Create(typeof(Demand));
+			
+			// Given a market with a maximum potential...
+			demand.PotentialMarketSize = 1000000;
+			demand.MaximumPrice = 100.0;
+			
+			// ...a 10% rise in quantity takes the price from 50 to 45.
+			Assertion.AssertEquals(1.1 / 0.9, demand.Elasticity(500000), PRICE_PRECISION);
+			
+			demand = (Demand) LazyFactory.Create(typeof(Demand));
+			demand.KnownMarket(10.0, 1000);
+			demand.FixedElasticity = -2.0;
+			Assertion.AssertEquals(2.0, demand.Elasticity(500000), PRICE_PRECISION);
+		}
 	}
 }
