@@ -62,6 +62,32 @@ namespace Lazy.Test
 		}
 
 		[Test]
+		public void TestFieldDefUse()
+		{
+			LazyObjectModel model = LazyFactory.GetObjectModel(typeof(Triangle));
+			LazyFieldModel area = GetField(model, "area");
+			LazyFieldModel sideA = GetField(model, "sideA");
+			LazyFieldModel angleC = GetField(model, "angleC");
+
+			Assertion.AssertEquals(true, area.Used.Contains("Area"));
+			Assertion.AssertEquals(true, sideA.Used.Contains("AreaFromHeightA"));
+			Assertion.AssertEquals(true, sideA.Used.Contains("AreaFromSideA"));
+			Assertion.AssertEquals(false, sideA.Used.Contains("AreaFromHeightB"));
+			Assertion.AssertEquals(true, angleC.Defined.Contains("set_AngleA:System.Double"));
+			Assertion.AssertEquals(true, angleC.Defined.Contains("set_AngleB:System.Double"));
+			Assertion.AssertEquals(true, angleC.Defined.Contains("set_AngleC:System.Double"));
+		}
+
+		private static LazyFieldModel GetField(LazyObjectModel model, string name)
+		{
+			for (int i = 0; i < model.FieldCount; i++)
+				if (model.GetField(i).Field.Name == name)
+					return model.GetField(i);
+
+			return null;
+		}
+
+		[Test]
 		public void TestCreateUnimplemented()
 		{
 			Assertion.AssertEquals(null, LazyFactory.Create(typeof(Unimplemented)));

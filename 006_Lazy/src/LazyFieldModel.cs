@@ -45,17 +45,17 @@ namespace Lazy
 		}
 
 		/// <summary>
-		/// SortedList.Add throws on a duplicate key, and sorting a MethodBase key needs it to be
-		/// comparable.
+		/// Keyed by the method's key, as the model's method list is; SortedList.Add throws on a
+		/// duplicate key.
 		/// </summary>
 		public void DefinedIn(LazyMethodModel method)
 		{
-			defined.Add(method.Method, method);
+			defined.Add(method.MethodKey(), method);
 		}
 
 		public void UsedIn(LazyMethodModel method)
 		{
-			used.Add(method.Method, method);
+			used.Add(method.MethodKey(), method);
 		}
 
 		#endregion

@@ -154,6 +154,15 @@ namespace Lazy
 			{
 				method.ComputeDefUseClosure();
 
+				foreach (LazyFieldModel field in this.fields)
+				{
+					if (method.IsUsed(field.Field))
+						field.UsedIn(method);
+
+					if (method.IsDefined(field.Field))
+						field.DefinedIn(method);
+				}
+
 				if (method.IsAlternativeImplementation())
 					BuildAlternatives(method);
 			}
