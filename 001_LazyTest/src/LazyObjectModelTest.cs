@@ -93,8 +93,33 @@ namespace Lazy.Test
 			Assertion.AssertEquals(null, LazyFactory.Create(typeof(Unimplemented)));
 		}
 
+		[Test]
+		public void TestAlternativeForInheritedMethod()
+		{
+			LazyObjectModel model = LazyFactory.GetObjectModel(typeof(SurveyedLot));
+			SurveyedLot lot = new SurveyedLot();
+
+			// GetArea is inherited, so the group has no method at index 0.
+			lot.surveyed = 52;
+			Assertion.AssertEquals(1, model.LazyMethodIndex(lot, 0));
+			Assertion.AssertEquals(52f, model.InvokeMethod(lot, 0, new object[] { }));
+			Assertion.AssertEquals(true, model.ToString().IndexOf("GetAreaFromSurvey") > 0);
+			Assertion.AssertEquals(true, LazyFactory.Create(typeof(SurveyedLot)) is SurveyedLot);
+		}
+
 		interface Unimplemented
 		{
+		}
+
+		public class SurveyedLot : LotImplementation
+		{
+			public float surveyed;
+
+			[AlternativeImplementation("GetArea")]
+			public float GetAreaFromSurvey()
+			{
+				return surveyed;
+			}
 		}
 
 		class Checked

@@ -76,7 +76,7 @@ namespace Lazy
 		{
 			methodIL.Emit(OpCodes.Ldarg_0);
 			for (int i = 0; i < parameters.Length; i++)
-				methodIL.Emit(OpCodes.Ldarg, i + 1);
+				methodIL.Emit(OpCodes.Ldarg, (short)(i + 1));
 
 			MethodInfo alternative = baseType.GetMethod(methodName, parameters);
 			methodIL.Emit(OpCodes.Call, alternative);	
@@ -99,7 +99,7 @@ namespace Lazy
 			{
 				methodIL.Emit(OpCodes.Ldloc_0);
 				methodIL.Emit(OpCodes.Ldc_I4, i);
-				methodIL.Emit(OpCodes.Ldarg, i + 1);
+				methodIL.Emit(OpCodes.Ldarg, (short)(i + 1));
 				Box(methodIL, parameters[i]);
 				methodIL.Emit(OpCodes.Stelem_Ref);
 			}

@@ -117,7 +117,7 @@ namespace Lazy
 				str = str + "\n - Lazy method " + (i+1);
 				
 				for (j = 0; j < GetLazyMethodImplementationCount(i); j++)
-					str = str + "\n   " + GetLazyMethodImplementation(i, j).ToString();
+					str = str + "\n   " + GetLazyMethodImplementation(i, j);
 			}
 
 			return str;
@@ -195,7 +195,7 @@ namespace Lazy
 
 		/// <summary>
 		/// Picks the fitting implementation that reads the most fields; ties keep the earlier one,
-		/// and 0 is the default when none fits.
+		/// and 0 is the default when none fits. A missing method at index 0 is passed over.
 		/// </summary>
 		public int LazyMethodIndex(object obj, int lazy)
 		{
@@ -208,7 +208,7 @@ namespace Lazy
 			{
 				implModel = this.GetLazyMethodImplementation(lazy, i);
 
-				if (implModel.CheckObject(obj) &&
+				if (implModel != null && implModel.CheckObject(obj) &&
 					implModel.UseCount() > useCount)
 				{
 					useCount = implModel.UseCount();

@@ -13,7 +13,8 @@ namespace Lazy
 		public const string MODEL_FIELD = "__lazyModel";
 	
 		/// <summary>
-		/// Each lazy method group gets one override; all other members are inherited unchanged.
+		/// Each lazy method group whose method the type declares gets one override; all other
+		/// members are inherited unchanged.
 		/// </summary>
 		public static Type CreateType(LazyObjectModel model)
 		{
@@ -26,7 +27,8 @@ namespace Lazy
 			DefineConstructor(model.Type, typeBuilder, modelField);
 			
 			for (int i = 0; i < model.LazyMethodCount; i++)
-				LazyMethod.Define(typeBuilder, model, i, modelField);
+				if (model.GetLazyMethodImplementation(i, 0) != null)
+					LazyMethod.Define(typeBuilder, model, i, modelField);
 			
 			type = typeBuilder.CreateType();
 
