@@ -33,10 +33,6 @@ namespace Lazy.Example.EconomicAnalysis
 	[Lazy]
 	public class Demand
 	{
-		/// <summary>
-		/// Both the known price and the price from the linear model are stored here, because
-		/// PriceFromLinearDemand writes its result back into this field.
-		/// </summary>
 		private double price;
 		private long quantity;
 		private double elasticity;
@@ -105,9 +101,8 @@ namespace Lazy.Example.EconomicAnalysis
 		[AlternativeImplementation("Price")]
 		protected double PriceFromLinearDemand(long quantity)
 		{
-			// With a slope of -0.0001 and a maxPrice of 100, a quantity of 500000 gives 50. This
-			// overwrites the known market price as it goes.
-			return price = maxPrice + quantity * slope;
+			// With a slope of -0.0001 and a maxPrice of 100, a quantity of 500000 gives 50.
+			return maxPrice + quantity * slope;
 		}
 		
 		[AlternativeImplementation("Price")]

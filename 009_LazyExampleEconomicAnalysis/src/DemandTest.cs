@@ -180,6 +180,11 @@ namespace Lazy.Example.EconomicAnalysis
 			Assertion.AssertEquals(90.0, demand.Price(100000L), PRICE_PRECISION);
 			// 100 - 10000 * 0.0001 = 99.
 			Assertion.AssertEquals(99.0, demand.Price(10000L), PRICE_PRECISION);
+
+			// Pricing on the line leaves a known market's price as it was.
+			demand.KnownMarket(10.0, 1000);
+			Assertion.AssertEquals(50.0, demand.Price(500000L), PRICE_PRECISION);
+			Assertion.AssertEquals(0, demand.Quantity(20.0));
 		}
 		
 		[Test]
