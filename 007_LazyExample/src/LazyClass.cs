@@ -47,15 +47,11 @@ namespace Lazy.Example {
       /* END GENERIC INVOKE PART */
     }
 
-    /// <summary>
-    /// The parameters are passed only to the base call; a chosen implementation receives an empty
-    /// argument array.
-    /// </summary>
     public override float LazyMethod2(/*GENERIC PARAMETER*/ bool b, byte bt, char c, short s, int i, long l, float f, double d, decimal m) {
       /* GENERIC INVOKE PART */
       int methodIndex = model.LazyMethodIndex(this, 3);
       if (methodIndex != 0)
-        return (float)model.InvokeMethodImplementation(this, 3, methodIndex, new object[] { });
+        return (float)model.InvokeMethodImplementation(this, 3, methodIndex, new object[] { b, bt, c, s, i, l, f, d, m });
       return base.LazyMethod2(/*PARAMETERS*/ b, bt, c, s, i, l, f, d, m);
       /* END GENERIC INVOKE PART */
     }
