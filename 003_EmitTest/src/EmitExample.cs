@@ -268,9 +268,9 @@ namespace EmitTest
 			// of type, and then store that result in a local variable.
 			methodIL.Emit(OpCodes.Ldarg_0);
 			methodIL.Emit(OpCodes.Ldfld, myMethodName);
-			Type[] invokeMethodArgs = { typeof(String) };
+			Type[] getMethodArgs = { typeof(String) };
 			MethodInfo getMethod = typeof(Type).GetMethod(
-				"GetMethod", invokeMethodArgs);
+				"GetMethod", getMethodArgs);
 			methodIL.Emit(OpCodes.Callvirt, getMethod);
 			methodIL.Emit(OpCodes.Stloc, localMethodInfo);
 			// Set up the call to MethodInfo.Invoke, making the call and popping
@@ -278,9 +278,9 @@ namespace EmitTest
 			methodIL.Emit(OpCodes.Ldloc, localMethodInfo);
 			methodIL.Emit(OpCodes.Ldarg_0);
 			methodIL.Emit(OpCodes.Ldloc, localArgs);
-			Type[] mi = { typeof(Object), typeof(Object[]) };
+			Type[] invokeArgs = { typeof(Object), typeof(Object[]) };
 			MethodInfo invokeMethod = typeof(MethodInfo).GetMethod(
-				"Invoke", mi);
+				"Invoke", invokeArgs);
 			methodIL.Emit(OpCodes.Callvirt, invokeMethod);
 			// A null returnType marks the method as void. MethodInfo.Invoke still pushes an
 			// object, null here, so it is popped to leave the stack empty.

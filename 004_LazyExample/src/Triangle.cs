@@ -157,8 +157,8 @@ namespace Lazy.Example
 				// Law of sines gives b = a*sin(B)/sin(A); the product with sin(C) yields the
 				// height on side a, e.g. a=6 with all angles PI/3 gives 6*sin(PI/3)=5.196 and area
 				// 15.588.
-				double tmpSideB = this.sideA*Math.Sin(this.angleB)*Math.Sin(this.angleC)/Math.Sin(this.angleA);
-				return (this.sideA * tmpSideB) / 2;
+				double tmpHeightA = this.sideA*Math.Sin(this.angleB)*Math.Sin(this.angleC)/Math.Sin(this.angleA);
+				return (this.sideA * tmpHeightA) / 2;
 			}
 
 			[Lazy.AlternativeImplementation ("Area") ]
@@ -166,15 +166,15 @@ namespace Lazy.Example
 			{
 				// A zero angleB makes the divisor zero, giving infinity or NaN rather than an
 				// exception.
-				double tmpSideA = this.sideB*Math.Sin(this.angleA)*Math.Sin(this.angleC)/Math.Sin(this.angleB);
-				return (this.sideB * tmpSideA) / 2;
+				double tmpHeightB = this.sideB*Math.Sin(this.angleA)*Math.Sin(this.angleC)/Math.Sin(this.angleB);
+				return (this.sideB * tmpHeightB) / 2;
 			}
 
 			[Lazy.AlternativeImplementation ("Area") ]
 			public double AreaFromSideC()
 			{
-				double tmpSideA = this.sideC*Math.Sin(this.angleA)*Math.Sin(this.angleB)/Math.Sin(this.angleC);
-				return (this.sideC * tmpSideA) / 2;
+				double tmpHeightC = this.sideC*Math.Sin(this.angleA)*Math.Sin(this.angleB)/Math.Sin(this.angleC);
+				return (this.sideC * tmpHeightC) / 2;
 			}
 
 			[Lazy.AlternativeImplementation ("Area") ]

@@ -78,8 +78,8 @@ namespace Lazy
 			for (int i = 0; i < parameters.Length; i++)
 				methodIL.Emit(OpCodes.Ldarg, (short)(i + 1));
 
-			MethodInfo alternative = baseType.GetMethod(methodName, parameters);
-			methodIL.Emit(OpCodes.Call, alternative);	
+			MethodInfo baseMethod = baseType.GetMethod(methodName, parameters);
+			methodIL.Emit(OpCodes.Call, baseMethod);	
 		}
 
 		/// <summary>

@@ -101,17 +101,17 @@ namespace Lazy
 					if (method.DeclaringType == model.Type)
 					{
 						// Calls to methods not in the model, such as inherited ones, add nothing.
-						LazyMethodModel model = this.model.GetMethod(MethodKey(method));
+						LazyMethodModel methodModel = this.model.GetMethod(MethodKey(method));
 
-						if (model != null)
+						if (methodModel != null)
 						{
-							foreach (FieldInfo field in model.uses)
+							foreach (FieldInfo field in methodModel.uses)
 								Uses(field);
 
-							foreach (FieldInfo field in model.defines)
+							foreach (FieldInfo field in methodModel.defines)
 								Defines(field);
 
-							foreach (MethodBase call in model.calls)
+							foreach (MethodBase call in methodModel.calls)
 								queue.Enqueue(call);
 						}
 					}

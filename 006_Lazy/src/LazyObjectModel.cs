@@ -224,9 +224,9 @@ namespace Lazy
 			return this.GetLazyMethodImplementation(lazy, LazyMethodIndex(obj, lazy));
 		}
 
-		public object InvokeMethod(object obj, int alternative, object[] parameters)
+		public object InvokeMethod(object obj, int lazy, object[] parameters)
 		{
-			return this.LazyMethod(obj, alternative).Method.Invoke(obj, parameters);
+			return this.LazyMethod(obj, lazy).Method.Invoke(obj, parameters);
 		}
 
 		/// <summary>
