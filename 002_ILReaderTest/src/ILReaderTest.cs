@@ -97,8 +97,6 @@ namespace ILReader.Test
 				System.Reflection.Emit.OpCode opcode = instruction.Code;
 				object operand = instruction.Operand;
 				
-				byte[] rawOperands = instruction.GetOperandData();
-				
      				// make sure it's the opcode and FieldInfo we're reqiure: ldfld, ldflda, ldsfld ldsflda
      				if (operand != null && opcode.OperandType == System.Reflection.Emit.OperandType.InlineField && opcode.Name.StartsWith("ld"))
      				{
@@ -122,8 +120,6 @@ namespace ILReader.Test
 				System.Reflection.Emit.OpCode opcode = instruction.Code;
 				object operand = instruction.Operand;
 				
-				byte[] rawOperands = instruction.GetOperandData();
-				
      				// make sure it's the opcode and FieldInfo we're reqiure: stfld, stsfld
      				if (operand != null && opcode.OperandType == System.Reflection.Emit.OperandType.InlineField && opcode.Name.StartsWith("st"))
      				{
@@ -143,8 +139,6 @@ namespace ILReader.Test
 			{
 				System.Reflection.Emit.OpCode opcode = instruction.Code;
 				object operand = instruction.Operand;
-				
-				byte[] rawOperands = instruction.GetOperandData();
 				
      				// make sure it's an opcode with a method operand: call, callvirt, newobj
      				if (operand != null && opcode.OperandType == System.Reflection.Emit.OperandType.InlineMethod)

@@ -5,7 +5,7 @@ using Reflector.Disassembler;
 
 namespace Lazy
 {
-	sealed partial class AssemblyProvider : IAssemblyProvider
+	sealed class AssemblyProvider : IAssemblyProvider
 	{	
 		/// <summary>
 		/// Resolves assembly references met while reading method bodies, by full display name.

@@ -16,7 +16,6 @@ namespace Lazy
 		{
 			MethodAttributes attributes;
 			LazyMethodModel methodModel;
-			MethodBase methodBase;
 			MethodInfo method;
 			string methodName;
 			Type returnType;
@@ -28,8 +27,7 @@ namespace Lazy
 			MethodInfo getMethod = typeof(LazyObjectModel).GetMethod("LazyMethodIndex");
 
 			methodModel = model.GetLazyMethodImplementation(methodIndex, 0);
-			methodBase = methodModel.Method;
-			method = (MethodInfo)methodBase;
+			method = (MethodInfo)methodModel.Method;
 			methodName = method.Name;
 			returnType = method.ReturnType;
 			parameterTypes = GetParameterTypes(method);

@@ -49,7 +49,7 @@ namespace Lazy.Example {
       ShowLot(lot);
       ShowArea(lot, model1);
       LotSubclass sub = new LotSubclass();
-      Console.WriteLine("SUBCLASS " + ((LotImplementation)sub).Area);
+      Console.WriteLine("SUBCLASS " + sub.Area);
 
       Console.In.ReadLine();
     }

@@ -57,11 +57,6 @@ namespace Reflector.Disassembler
 			get { return next; }
 		}
 
-		public byte[] GetOperandData()
-		{
-			return operandData;
-		}
-
 		private int OperandSize(byte[] il, int offset)
 		{
 			switch (code.OperandType)
