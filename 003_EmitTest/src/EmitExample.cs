@@ -114,8 +114,6 @@ namespace EmitTest
 		static TypeBuilder CreateTypeBuilder()
 		{
 			AppDomain myDomain = AppDomain.CurrentDomain;
-			// Identify the base type (class).
-			Type baseType = typeof(BaseClass);
 			string typeName = "DerivedClass";
 			AssemblyName dynamicAssemName = new AssemblyName();
 			dynamicAssemName.Name = "DynamicAssembly";
@@ -144,7 +142,6 @@ namespace EmitTest
 		}
 		static void DefineConstructor(TypeBuilder myTypeBuilder, FieldInfo myMethodName)
 		{
-			Type baseType = typeof(BaseClass);
 			// Declare type array for specifying the argument type of the constructor.
 			Type[] constructorArgs = { typeof(int), typeof(int), typeof(int), typeof(string) };
 			// Define a constructor of the dynamic type.
@@ -170,7 +167,7 @@ namespace EmitTest
 			myConstructorIL.Emit(OpCodes.Call, myConstructor);
 			// Load user's alternative method name.
 			myConstructorIL.Emit(OpCodes.Ldarg_0);
-			myConstructorIL.Emit(OpCodes.Ldstr, "Set");
+			myConstructorIL.Emit(OpCodes.Ldstr, methodName);
 			myConstructorIL.Emit(OpCodes.Stfld, myMethodName);
 			// Constructor returns.
 			myConstructorIL.Emit(OpCodes.Ret);

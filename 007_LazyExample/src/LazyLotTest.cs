@@ -11,7 +11,7 @@ namespace Lazy.Example {
       Lot lot = (Lot)LazyFactory.Create(typeof(Lot));
       Lot lot2 = (Lot)LazyFactory.Create(typeof(Lot));
       // Reading the field by name makes ShowArea query the same model the lot itself uses.
-      model1 = (LazyObjectModel)lot.GetType().GetField("__lazyModel").GetValue(lot);
+      model1 = (LazyObjectModel)lot.GetType().GetField(LazyType.MODEL_FIELD).GetValue(lot);
 
       Console.Out.WriteLine("LAZY OBJECT MODEL");
       Console.Out.WriteLine();
