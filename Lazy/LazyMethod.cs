@@ -24,7 +24,7 @@ namespace Lazy
 			ILGenerator methodIL;
 			Label localImpl, end;
 			LocalBuilder implIndex, parameters;
-			MethodInfo getMethod = typeof(LazyObjectModel).GetMethod("LazyMethodIndex");
+			MethodInfo lazyMethodIndex = typeof(LazyObjectModel).GetMethod("LazyMethodIndex");
 
 			methodModel = model.GetLazyMethodImplementation(methodIndex, 0);
 			method = (MethodInfo)methodModel.Method;
@@ -48,7 +48,7 @@ namespace Lazy
 			methodIL.Emit(OpCodes.Ldfld, modelField);
 			methodIL.Emit(OpCodes.Ldarg_0);
 			methodIL.Emit(OpCodes.Ldc_I4, methodIndex);
-			methodIL.Emit(OpCodes.Callvirt, getMethod);
+			methodIL.Emit(OpCodes.Callvirt, lazyMethodIndex);
 			// Local 1 holds the chosen implementation index and local 0 the argument array,
 			// matching the DeclareLocal order above.
 			methodIL.Emit(OpCodes.Stloc_1);
